@@ -45,7 +45,7 @@ namespace Update
 
                     Update.Framework.Client.DownloadFile(config.DownURL, zipfile, Update.Framework.Client.LoadForm.progressBar1);
 
-                    Update.Framework.Client.UnZip(zipfile, "");
+                    Update.Framework.Client.UnZip(zipfile, Application.StartupPath);
                     try
                     {
                         System.IO.File.Delete(zipfile);

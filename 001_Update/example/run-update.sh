@@ -25,7 +25,8 @@ if [ -z "$DISPLAY" ]; then
   Xvfb :81 -nolisten tcp & pids="$pids $!"
   export DISPLAY=:81
 fi
-trap 'kill $pids' EXIT INT TERM
+trap 'kill $pids' EXIT
+trap 'exit 130' INT TERM
 sleep 1
 echo "app folder: $work/app"
 # Client starts "app\Update.exe": MONO_IOMAP finds the file, MONO_PATH lets Mono find the libraries beside it.

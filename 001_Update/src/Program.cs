@@ -15,7 +15,11 @@ namespace Update
             Application.SetCompatibleTextRenderingDefault(false);
 
             var config = Update.Framework.Client.ReadConfig();
-            if (config == null) Application.Exit();
+            if (config == null)
+            {
+                Application.Exit();
+                return;
+            }
 
             Update.Framework.Client.Kill(config.RunEXE);
 
@@ -45,7 +49,8 @@ namespace Update
 
                     Update.Framework.Client.DownloadFile(config.DownURL, zipfile, Update.Framework.Client.LoadForm.progressBar1);
 
-                    Update.Framework.Client.UnZip(zipfile, Application.StartupPath);
+                    if (!Update.Framework.Client.UnZip(zipfile, Application.StartupPath))
+                        throw new Exception("解压更新包失败！");
                     try
                     {
                         System.IO.File.Delete(zipfile);

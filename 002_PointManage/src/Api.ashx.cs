@@ -29,7 +29,7 @@ namespace PointManage {
                         Dictionary<string, object> loginResult = service.LoginUser(Request.Form["username"].ToString(), Request.Form["userpass"].ToString());
                         Session["user"] = loginResult;
                         Response.Cookies.Add(new HttpCookie("UserName", HttpUtility.UrlEncode(loginResult["UserName"].ToString())));
-                        Response.Cookies.Add(new HttpCookie("token", service.GetMD5(loginResult["UserName"].ToString()+loginResult["PassWord"].ToString())));
+                        Response.Cookies.Add(new HttpCookie("token", service.GetToken(loginResult["UserName"].ToString()+loginResult["PassWord"].ToString())));
                         Response.Cookies["UserName"].Expires = DateTime.Now.AddDays(31);
                         Response.Cookies["token"].Expires = DateTime.Now.AddDays(31);
                         break;

@@ -14,7 +14,7 @@ namespace PointManage {
         protected Dictionary<string, object> LoginUser;
         protected void Page_Load(object sender, EventArgs e) {
             if(!string.IsNullOrEmpty(Request.QueryString["recommend"])) {
-                Session["recommend"] = HttpUtility.UrlDecode(Request.QueryString["recommend"].ToString());
+                Session["recommend"] = Request.QueryString["recommend"].ToString();
             }
         }
         protected bool CheckLogin() {
@@ -28,7 +28,7 @@ namespace PointManage {
                     }
                     String username = HttpUtility.UrlDecode(Request.Cookies["UserName"].Value);
                     Dictionary<string, object> dic = service.QeuryUser(username);
-                    if((service.GetMD5(dic["UserName"].ToString() + dic["PassWord"].ToString()) == cookie_token.Value)) {
+                    if((service.GetToken(dic["UserName"].ToString() + dic["PassWord"].ToString()) == cookie_token.Value)) {
                         Session["user"] = dic;
                         user = dic;
                     }
@@ -46,7 +46,7 @@ namespace PointManage {
                     return false;
                 }
                 else {
-                    Response.Redirect("Show.aspx?content=" + ex.Message, false);
+                    Response.Redirect("Show.aspx?content=" + HttpUtility.UrlEncode(ex.Message), false);
 
                     return false;
                 }

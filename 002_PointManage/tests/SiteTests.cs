@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using PointManage.Code;
 using Xunit;
 
 namespace PointManage.Tests {
@@ -50,6 +51,7 @@ namespace PointManage.Tests {
         public void CookiesAloneRestoreTheSessionAndNoCookiesLeadToLogin() {
             var loggedIn = new CookieContainer();
             LogIn("demo", "demo123", loggedIn);
+            Assert.NotEqual(new ServerImpl().GetMD5("demo" + "demo123"), loggedIn.GetCookies(Site)["token"].Value);
             var remembered = new CookieContainer();
             foreach(Cookie cookie in loggedIn.GetCookies(Site)) {
                 if(cookie.Name != "ASP.NET_SessionId") {

@@ -253,7 +253,7 @@ namespace Update.Framework
         internal static void Kill(string name)
         {
             if (string.IsNullOrEmpty(name)) return;
-            Match paths = Regex.Match(name, @"(?i)([^\\]+\.exe)", RegexOptions.IgnoreCase);
+            Match paths = Regex.Match(name, @"(?i)([^\\]+)\.exe", RegexOptions.IgnoreCase);
             if (paths.Success)
             {
                 Process[] processes = Process.GetProcesses();
@@ -287,24 +287,29 @@ namespace Update.Framework
                 if (System.IO.File.Exists(filename))
                     System.IO.File.Delete(filename);
                 HttpWebRequest Myrq = (HttpWebRequest)HttpWebRequest.Create(URL);
-                HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse();
-                long totalBytes = myrp.ContentLength;
-                prog.Invoke(new MethodInvoker(delegate { prog.Maximum = (int)totalBytes; }));
-                System.IO.Stream st = myrp.GetResponseStream();
-                System.IO.Stream so = new System.IO.FileStream(filename, System.IO.FileMode.Create);
-                long totalDownloadedByte = 0;
-                byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, (int)by.Length);
-                while (osize > 0)
+                using (HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse())
                 {
-                    totalDownloadedByte = osize + totalDownloadedByte;
-                    System.Windows.Forms.Application.DoEvents();
-                    so.Write(by, 0, osize);
-                    prog.Invoke(new MethodInvoker(delegate { prog.Value = (int)totalDownloadedByte; }));
-                    osize = st.Read(by, 0, (int)by.Length);
+                    long totalBytes = myrp.ContentLength;
+                    if (totalBytes >= 0)
+                        prog.Invoke(new MethodInvoker(delegate { prog.Maximum = (int)totalBytes; }));
+                    using (System.IO.Stream st = myrp.GetResponseStream(), so = new System.IO.FileStream(filename, System.IO.FileMode.Create))
+                    {
+                        long totalDownloadedByte = 0;
+                        byte[] by = new byte[1024];
+                        int osize = st.Read(by, 0, (int)by.Length);
+                        while (osize > 0)
+                        {
+                            totalDownloadedByte = osize + totalDownloadedByte;
+                            System.Windows.Forms.Application.DoEvents();
+                            so.Write(by, 0, osize);
+                            if (totalBytes >= 0)
+                                prog.Invoke(new MethodInvoker(delegate { prog.Value = (int)totalDownloadedByte; }));
+                            osize = st.Read(by, 0, (int)by.Length);
+                        }
+                        so.Close();
+                        st.Close();
+                    }
                 }
-                so.Close();
-                st.Close();
             }
             catch
             {

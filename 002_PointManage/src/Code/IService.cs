@@ -7,6 +7,9 @@ namespace PointManage.Code {
         #region 从传入数据处获取 MD5
         string GetMD5(string str);
         #endregion
+        #region 生成登录凭证（以服务端密钥计算的 HMAC）
+        string GetToken(string str);
+        #endregion
         #region 根据 username 获取用户信息
         Dictionary<string, object> QeuryUser(string username);
         #endregion

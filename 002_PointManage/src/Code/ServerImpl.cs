@@ -23,9 +23,20 @@ namespace PointManage.Code {
             byte[] targetData = md5.ComputeHash(fromData);
             string byte2String = null;
             for(int i = 0; i < targetData.Length; i++) {
-                byte2String += targetData[i].ToString("x");
+                byte2String += targetData[i].ToString("x2");
             }
             return byte2String;
+        }
+        #endregion
+        #region 生成登录凭证（以服务端密钥计算的 HMAC）
+        private static readonly byte[] tokenKey = new byte[32];
+        static ServerImpl() {
+            new RNGCryptoServiceProvider().GetBytes(tokenKey);
+        }
+        public string GetToken(string myString) {
+            using(HMACSHA256 hmac = new HMACSHA256(tokenKey)) {
+                return BitConverter.ToString(hmac.ComputeHash(System.Text.Encoding.Unicode.GetBytes(myString))).Replace("-", "");
+            }
         }
         #endregion
         #region 根据 username 获取用户信息
@@ -71,11 +82,13 @@ namespace PointManage.Code {
             Stream newStream = request.GetRequestStream();
             newStream.Write(byteData, 0, byteData.Length);
             newStream.Close();
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            StreamReader sr = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
-            string result = sr.ReadToEnd();
-            sr.Close();
-            response.Close();
+            string result;
+            using(HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using(StreamReader sr = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8)) {
+                result = sr.ReadToEnd();
+                sr.Close();
+                response.Close();
+            }
             newStream.Close();
             Dictionary<string, object> dic = serializer.Deserialize<Dictionary<string, object>>(result.Trim());
             if(dic == null) {

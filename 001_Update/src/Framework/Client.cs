@@ -306,8 +306,6 @@ namespace Update.Framework
                                 prog.Invoke(new MethodInvoker(delegate { prog.Value = (int)totalDownloadedByte; }));
                             osize = st.Read(by, 0, (int)by.Length);
                         }
-                        so.Close();
-                        st.Close();
                     }
                 }
             }

@@ -86,8 +86,6 @@ namespace PointManage.Code {
             using(HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             using(StreamReader sr = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8)) {
                 result = sr.ReadToEnd();
-                sr.Close();
-                response.Close();
             }
             newStream.Close();
             Dictionary<string, object> dic = serializer.Deserialize<Dictionary<string, object>>(result.Trim());

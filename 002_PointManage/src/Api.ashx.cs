@@ -34,7 +34,7 @@ namespace PointManage {
                         Response.Cookies["token"].Expires = DateTime.Now.AddDays(31);
                         break;
                     case "regist":
-                        service.RigistUser(Request.Form["regName"].ToString(), Request.Form["regPassone"].ToString(), Request.Form["regPasstwo"].ToString(), Request.Form["regRealname"].ToString(), Request.Form["regAlipay"].ToString(), Request.Form["regTelnumber"].ToString(),(Session["recommend"]!=null)?Session["recommend"].ToString():"");
+                        service.RegistUser(Request.Form["regName"].ToString(), Request.Form["regPassone"].ToString(), Request.Form["regPasstwo"].ToString(), Request.Form["regRealname"].ToString(), Request.Form["regAlipay"].ToString(), Request.Form["regTelnumber"].ToString(),(Session["recommend"]!=null)?Session["recommend"].ToString():"");
                         break;
                     case "addOrder":
                         if(Session["user"] == null) {

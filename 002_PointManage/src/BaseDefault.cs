@@ -27,7 +27,7 @@ namespace PointManage {
                         return false;
                     }
                     String username = HttpUtility.UrlDecode(Request.Cookies["UserName"].Value);
-                    Dictionary<string, object> dic = service.QeuryUser(username);
+                    Dictionary<string, object> dic = service.QueryUser(username);
                     if((service.GetToken(dic["UserName"].ToString() + dic["PassWord"].ToString()) == cookie_token.Value)) {
                         Session["user"] = dic;
                         user = dic;

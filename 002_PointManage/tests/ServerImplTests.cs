@@ -12,16 +12,16 @@ namespace PointManage.Tests {
         }
 
         [Fact]
-        public void RigistUserRefusesIncompleteAccountAndDifferentPasswords() {
-            Assert.Equal("对不起，帐号信息不完整！", Refusal(() => service.RigistUser("", "a", "a", "", "", "", "")));
-            Assert.Equal("对不起，帐号信息不完整！", Refusal(() => service.RigistUser("name", "a", null, "", "", "", "")));
-            Assert.Equal("两次密码不正确，请重新输入！", Refusal(() => service.RigistUser("name", "a", "b", "", "", "", "")));
+        public void RegistUserRefusesIncompleteAccountAndDifferentPasswords() {
+            Assert.Equal("对不起，帐号信息不完整！", Refusal(() => service.RegistUser("", "a", "a", "", "", "", "")));
+            Assert.Equal("对不起，帐号信息不完整！", Refusal(() => service.RegistUser("name", "a", null, "", "", "", "")));
+            Assert.Equal("两次密码不正确，请重新输入！", Refusal(() => service.RegistUser("name", "a", "b", "", "", "", "")));
         }
 
         [Fact]
         public void LoginUserRefusesWrongPasswordAndUnknownUser() {
             Assert.Equal("用户名 或 密码错误，请查证！", Refusal(() => service.LoginUser("demo", "wrong")));
-            Assert.Equal("帐号不存在", Refusal(() => service.QeuryUser("nosuch" + Guid.NewGuid())));
+            Assert.Equal("帐号不存在", Refusal(() => service.QueryUser("nosuch" + Guid.NewGuid())));
         }
 
         [Fact]
@@ -32,7 +32,7 @@ namespace PointManage.Tests {
         [Fact]
         public void ConvertGoodRefusesTooFewPoints() {
             string name = "u" + Guid.NewGuid().ToString("N");
-            service.RigistUser(name, "p", "p", "", "", "", "");
+            service.RegistUser(name, "p", "p", "", "", "", "");
             Assert.Equal("积分不足", Refusal(() => service.ConvertGood("1", name, "")));
         }
     }

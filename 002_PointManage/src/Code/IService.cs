@@ -11,13 +11,13 @@ namespace PointManage.Code {
         string GetToken(string str);
         #endregion
         #region 根据 username 获取用户信息
-        Dictionary<string, object> QeuryUser(string username);
+        Dictionary<string, object> QueryUser(string username);
         #endregion
         #region 用户登录
         Dictionary<string, object> LoginUser(string username, string password);
         #endregion
         #region 注册
-        Dictionary<string, object> RigistUser(string username, string passone, string passtwo, string realname, string alipay, string telNumber, string recommend);
+        Dictionary<string, object> RegistUser(string username, string passone, string passtwo, string realname, string alipay, string telNumber, string recommend);
         #endregion
         #region 添加订单
         Dictionary<string, object> AddOrder(string username, string orderId);

@@ -40,12 +40,12 @@ namespace PointManage.Code {
         }
         #endregion
         #region 根据 username 获取用户信息
-        public Dictionary<string, object> QeuryUser(string username) {
+        public Dictionary<string, object> QueryUser(string username) {
             return PostData("m", "query", "username", username);
         }
         #endregion
         #region 注册
-        public Dictionary<string, object> RigistUser(string username, string passone, string passtwo, string realname, string alipay, string telNumber, string recommend) {
+        public Dictionary<string, object> RegistUser(string username, string passone, string passtwo, string realname, string alipay, string telNumber, string recommend) {
             if(string.IsNullOrEmpty(username) || string.IsNullOrEmpty(passone) || string.IsNullOrEmpty(passtwo)) {
                 throw new Exception("对不起，帐号信息不完整！");
             }
@@ -57,7 +57,7 @@ namespace PointManage.Code {
         #endregion
         #region 用户登录
         public Dictionary<string, object> LoginUser(string username, string password) {
-            Dictionary<string, object> user = QeuryUser(username);
+            Dictionary<string, object> user = QueryUser(username);
             if(user["PassWord"].ToString() != password) {
                 throw new Exception("用户名 或 密码错误，请查证！");
             }

@@ -50,7 +50,6 @@ namespace Update.Framework
 
 
             FileVersionInfo info = FileVersionInfo.GetVersionInfo(ExePath);
-            string fileNewVersion = info.FileVersion;
 
 
             // 获取升级内容
@@ -59,7 +58,7 @@ namespace Update.Framework
 
             Config config = new Config()
             {
-                OldVersion = Version.Parse(fileNewVersion),
+                OldVersion = Version.Parse(info.FileVersion),
                 RunEXE = ExePath,
                 StartParam = StartParam
             };
@@ -85,8 +84,7 @@ namespace Update.Framework
                     config.NewMD5 = node.InnerText.Trim(new char[] { '\r', '\n' });
             }
 
-            var oldMD5 = GetFileMd5Code(config.RunEXE);
-            config.OldMD5 = oldMD5;
+            config.OldMD5 = GetFileMd5Code(config.RunEXE);
 
             if (AutoUpdate)
             {
@@ -185,12 +183,11 @@ namespace Update.Framework
         /// <param name="config"></param>
         public static void Update(Config config)
         {
-            var s = Application.StartupPath + "\\config.Update";
+            var file = Application.StartupPath + "\\config.Update";
             try
             {
-                File.WriteAllText(s, ToSerializer(config));
-                bool r = StartProcess(Application.StartupPath + @"\Update.exe", null);
-                if (!r) throw new Exception("启动更新失败!");
+                File.WriteAllText(file, ToSerializer(config));
+                if (!StartProcess(Application.StartupPath + @"\Update.exe", null)) throw new Exception("启动更新失败!");
                 Process.GetCurrentProcess().Kill();
 
             }
@@ -253,17 +250,17 @@ namespace Update.Framework
         internal static void Kill(string name)
         {
             if (string.IsNullOrEmpty(name)) return;
-            Match paths = Regex.Match(name, @"(?i)([^\\]+)\.exe", RegexOptions.IgnoreCase);
-            if (paths.Success)
+            Match match = Regex.Match(name, @"(?i)([^\\]+)\.exe", RegexOptions.IgnoreCase);
+            if (match.Success)
             {
                 Process[] processes = Process.GetProcesses();
-                foreach (Process a in processes)
+                foreach (Process process in processes)
                 {
                     try
                     {
-                        if (paths.Groups[1].Value == a.ProcessName)
+                        if (match.Groups[1].Value == process.ProcessName)
                         {
-                            a.Kill();
+                            process.Kill();
                         }
                     }
                     catch
@@ -286,25 +283,25 @@ namespace Update.Framework
             {
                 if (System.IO.File.Exists(filename))
                     System.IO.File.Delete(filename);
-                HttpWebRequest Myrq = (HttpWebRequest)HttpWebRequest.Create(URL);
-                using (HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse())
+                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(URL);
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    long totalBytes = myrp.ContentLength;
+                    long totalBytes = response.ContentLength;
                     if (totalBytes >= 0)
                         prog.Invoke(new MethodInvoker(delegate { prog.Maximum = (int)totalBytes; }));
-                    using (System.IO.Stream st = myrp.GetResponseStream(), so = new System.IO.FileStream(filename, System.IO.FileMode.Create))
+                    using (System.IO.Stream responseStream = response.GetResponseStream(), fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Create))
                     {
                         long totalDownloadedByte = 0;
-                        byte[] by = new byte[1024];
-                        int osize = st.Read(by, 0, (int)by.Length);
-                        while (osize > 0)
+                        byte[] buffer = new byte[1024];
+                        int readSize = responseStream.Read(buffer, 0, buffer.Length);
+                        while (readSize > 0)
                         {
-                            totalDownloadedByte = osize + totalDownloadedByte;
+                            totalDownloadedByte = readSize + totalDownloadedByte;
                             System.Windows.Forms.Application.DoEvents();
-                            so.Write(by, 0, osize);
+                            fileStream.Write(buffer, 0, readSize);
                             if (totalBytes >= 0)
                                 prog.Invoke(new MethodInvoker(delegate { prog.Value = (int)totalDownloadedByte; }));
-                            osize = st.Read(by, 0, (int)by.Length);
+                            readSize = responseStream.Read(buffer, 0, buffer.Length);
                         }
                     }
                 }
